@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using IS.DaldeNia.Core.Data;
 using IS.DaldeNia.Platform.DAL.Common;
-using IS.DaldeNia.DAL.Common.Interfaces;
 using System.Data.Entity;
 
 namespace IS.DaldeNia.DAL.Equipment

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using IS.DaldeNia.Core.Data;
 using IS.DaldeNia.Platform.DAL.Common;
-using IS.DaldeNia.DAL.Common.Interfaces;
 using System.Data.Entity;
 
 namespace IS.DaldeNia.DAL.Equipment
