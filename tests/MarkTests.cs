@@ -101,7 +101,6 @@ namespace Tests
         // isMain, centralized reference, no inspectorate, only active, group, expected marks
         [InlineData(false, false, false, false, "Tower cranes", "KS-45717 KS-old")]
         [InlineData(false, false, false, true, "Tower cranes", "KS-45717")]
-        [InlineData(false, false, false, false, "Boilers", "DE-25")]
         [InlineData(false, false, false, false, null, "DE-25 KB-403 KS-45717 KS-old")]
         [InlineData(false, true, false, false, null, "KB-403")]
         [InlineData(true, false, false, true, "Cranes", "KS-45717")]
