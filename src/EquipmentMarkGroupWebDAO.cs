@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Linq;
+using System.Net;
 using IS.DaldeNia.Core.Data;
 using IS.DaldeNia.Core.Data.Infrastructure.ParamQuery.Equipment;
 using IS.DaldeNia.DAL.Common;
@@ -40,7 +41,7 @@ namespace IS.DaldeNia.DAL.Equipment
 
             result += String.Format("<div {7} class=\"derevo-row {6}\" {5}>{4}<a ng-click=\"GetMarkOnGroup('{2}', '{3}')\" {0}>{1}</a>",
                 parent.ChildEquipmentMarkGroup.Count > 0 ? "class=\"derevo-folder\"" : string.Empty,
-                parent.Name,
+                WebUtility.HtmlEncode(parent.Name),
                 parent.ChildEquipmentMarkGroup.Count == 0 ? parent.Id.ToString() : string.Empty,
                 parent.ChildEquipmentMarkGroup.Count == 0 ? (mainParent != null ? mainParent.Id.ToString() : string.Empty) : parent.Id.ToString(),
                 parent.ChildEquipmentMarkGroup.Count > 0 ? "<a class=\"derevo-marker open\"></a>" : string.Empty,
@@ -73,7 +74,7 @@ namespace IS.DaldeNia.DAL.Equipment
         /// <returns></returns>
         public int GetMaxNestingLevel()
         {
-            return DbSet.Max(x => x.GroupLevel).Value;
+            return DbSet.Max(x => x.GroupLevel) ?? 0;
         }
 
         #region Переопределение виртуальных методов контекста данных

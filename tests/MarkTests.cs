@@ -141,12 +141,13 @@ namespace Tests
             Assert.Equal(_cranes.Id, nodes.Single(x => x.Name == "Tower cranes").ParentId);
             Assert.Equal(3, dao.GetMaxNestingLevel());
 
+            _tower.Name = "Tower & jib <cranes>";
             string html = dao.GetOrderByLevelMarkGroupTree(_cranes, 0, _unitOfWork.DbSet<EquipmentMarkGroup>().ToList(), null, 1);
 
             Assert.StartsWith("<li class=\"level0\">", html);
             Assert.Contains("GetMarkOnGroup('', '" + _cranes.Id + "')\" class=\"derevo-folder\">Cranes</a>", html);
             Assert.Contains("<li class=\"level1\">", html);
-            Assert.Contains(">Tower cranes</a>", html);
+            Assert.Contains(">Tower &amp; jib &lt;cranes&gt;</a>", html);
             Assert.DoesNotContain("Top", html);
 
             using (var check = Reopen())
