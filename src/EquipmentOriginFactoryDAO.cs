@@ -104,14 +104,14 @@ namespace IS.DaldeNia.DAL.Equipment
 
             var insp = new Inspectorate { Id = param.inspectorate_Id.Value, Code = par.InspectorateCode };
 
-            var destinationraiting = GetQuery(insp, par.IsMain.Value, par.CentralizedMarkReference.Value);
+            var query = GetQuery(insp, par.IsMain.Value, par.CentralizedMarkReference.Value);
 
             if (!par.IsSelect.Value) // если не выборка, то фильтруем по активным
             {
-                destinationraiting = destinationraiting.Where(x => x.IsActive);
+                query = query.Where(x => x.IsActive);
             }
 
-            return destinationraiting;
+            return query;
         }
     }
 }

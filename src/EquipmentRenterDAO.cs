@@ -75,14 +75,14 @@ namespace IS.DaldeNia.DAL.Equipment
 
         protected override IQueryable<EquipmentRenter> GetAllQueryMain(Platform.Core.Data.Infrastructure.ParamQuery.BaseQueryParam param)
         {
-            var destinationraiting = DbSetView;
+            var query = DbSetView;
 
             if (param.inspectorate_Id.HasValue)
             {
-                destinationraiting = destinationraiting.Where(x => x.Inspectorate.Id == param.inspectorate_Id);
+                query = query.Where(x => x.Inspectorate.Id == param.inspectorate_Id);
             }
 
-            return destinationraiting;
+            return query;
         }
     }
 }
