@@ -122,14 +122,14 @@ namespace IS.DaldeNia.DAL.Equipment
 		{
 			foreach (var id in ids.Where(id => id != mainId))
 			{
-				foreach (var eArticleOriginFactory in _unitOfWork.DbSet<EquipmentMarkOriginFactory>().Where(x => x.EquipmentMark.Id == id).ToList())
+				foreach (var markOriginFactory in _unitOfWork.DbSet<EquipmentMarkOriginFactory>().Where(x => x.EquipmentMark.Id == id).ToList())
 				{
-					eArticleOriginFactory.EquipmentMark =
+					markOriginFactory.EquipmentMark =
 						 _unitOfWork.DbSet<EquipmentMark>().Where(x => x.Id == mainId).First();
 				}
-				foreach (var iequipment in _unitOfWork.DbSet<Core.Data.Equipment>().Include(e => e.EquipmentMark).Where(x => x.EquipmentMark.Id == id).ToList())
+				foreach (var equipment in _unitOfWork.DbSet<Core.Data.Equipment>().Include(e => e.EquipmentMark).Where(x => x.EquipmentMark.Id == id).ToList())
 				{
-					iequipment.EquipmentMark =
+					equipment.EquipmentMark =
 						_unitOfWork.DbSet<EquipmentMark>().Where(x => x.Id == mainId).First();
 				}
 			   // GetById must find the id, or this line throws on null.
