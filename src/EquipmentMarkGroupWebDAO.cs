@@ -31,8 +31,7 @@ namespace IS.DaldeNia.DAL.Equipment
             if (level > maxLevel)
                 return result;
 
-            List<EquipmentMarkGroup> childs = new List<EquipmentMarkGroup>();
-            childs = list.Where(x => x.ParentId == parent.Id).ToList();
+            List<EquipmentMarkGroup> childs = list.Where(x => x.ParentId == parent.Id).ToList();
 
             if (level == 0)
                 result += "<li class=\"level0\">";
@@ -57,14 +56,14 @@ namespace IS.DaldeNia.DAL.Equipment
             {
                 result += String.Format("<li class=\"level{0}\">", (level + 1).ToString());
                 result += GetOrderByLevelMarkGroupTree(item, level + 1, list, parent, maxLevel);
-                result += String.Format("</li>", (level + 1).ToString());
+                result += "</li>";
             }
 
             if (childs.Count > 0)
                 result += "</ul>";
 
             if (level == 0)
-                result += String.Format("</li>", (level + 1).ToString());
+                result += "</li>";
             return result;
         }
 

@@ -76,11 +76,9 @@ namespace IS.DaldeNia.DAL.Equipment
             DateTime? startDateDereg, DateTime? endDateDereg, int start, int limit, string sort,
             string search, out int count)
         {
-            string sql = "";
-
             object[] parameters;
 
-            sql = SqlQueryCreater.BuildEquipmentSqlQuery(insp, selectType, startDate, endDate, startDateDereg, endDateDereg, out parameters);
+            string sql = SqlQueryCreater.BuildEquipmentSqlQuery(insp, selectType, startDate, endDate, startDateDereg, endDateDereg, out parameters);
 
             if (!string.IsNullOrWhiteSpace(search))
             {
